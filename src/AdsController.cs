@@ -22,7 +22,7 @@ public class AdsController : MonoBehaviour
             if (Social.localUser.authenticated)
 			{
 				//Event/compt
-				string eventId = GPGSIds.event_video_rewarded;
+				string eventId = FrugiRessources.event_watch_a_video;
 				// The video event is counted before the ad plays, so skipped and failed views are
 				// counted too.
 				PlayGamesPlatform.Instance.Events.IncrementEvent(eventId, 1);
@@ -56,7 +56,7 @@ public class AdsController : MonoBehaviour
 					// the 300-gem one.
 					if(SaveController.current_state.gems >= 300)
 					{
-						Social.ReportProgress(GPGSIds.achievement_collector_gem_300, 100.0f, (bool success) =>
+						Social.ReportProgress(FrugiRessources.achievement_300_gems_obtained, 100.0f, (bool success) =>
 							{
 								//do nothing...Maybe use it for something
 							});
@@ -64,7 +64,7 @@ public class AdsController : MonoBehaviour
 					}
 					else if(SaveController.current_state.gems >= 100)
 					{
-                		Social.ReportProgress(GPGSIds.achievement_collector_gem_100, 100.0f, (bool success) =>
+                		Social.ReportProgress(FrugiRessources.achievement_100_gems_obtained, 100.0f, (bool success) =>
                      		{
                         		//do nothing...Maybe use it for something
                      		});

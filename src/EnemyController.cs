@@ -32,7 +32,7 @@ public class EnemyController : MonoBehaviour
             //Achievement/exploree
             if (Social.localUser.authenticated)
             {
-                Social.ReportProgress(GPGSIds.achievement_oh_noes_bzzt__, 100.0f, (bool success) =>
+                Social.ReportProgress(FrugiRessources.achievement_killed_by_enemy, 100.0f, (bool success) =>
                     {
                         //do nothing...Maybe use it for something
                     });
@@ -61,7 +61,7 @@ public class EnemyController : MonoBehaviour
             //Event/compt
             if (Social.localUser.authenticated == true)
             {
-                string eventId = GPGSIds.event_game_over;
+                string eventId = FrugiRessources.event_get_killed;
                 PlayGamesPlatform.Instance.Events.IncrementEvent(eventId, 1);
             }
            
