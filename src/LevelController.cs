@@ -295,9 +295,9 @@ public class LevelController : MonoBehaviour
 
         int cursor = GameObject.Find("_GameEngine").GetComponent<GameEngine>().cursor;
 
-        // A level counts as cleared only when the cursor is 8 and an object named "coin" still
-        // exists in the scene.
-        if (cursor == 8 && GameObject.Find("coin") != null) {
+        // A level counts as cleared only when the cursor is 8 (all eight fruits eaten) and no
+        // object named "coin" is left in the scene.
+        if (cursor == 8 && GameObject.Find("coin") == null) {
             levelComplete = true;
         }
 
