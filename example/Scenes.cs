@@ -82,7 +82,6 @@ public static class Scenes
     static void Splash()
     {
         Make("GGS", null, null, typeof(GGSController));
-        Make("logo", null, null, typeof(SpriteRenderer), typeof(ZoomScript));
     }
 
     static void Menu()
@@ -99,6 +98,7 @@ public static class Scenes
         Counters(Canvas("Canvas_Bars", true), "coin_text", "gem_text");
         GameObject newgame = Canvas("Canvas_Newgame", true);
         Label("world_value", newgame);
+        Ui("logo", newgame, typeof(Image), typeof(ZoomScript));
         Ui("pub_button_main", newgame, typeof(Image));
         Ui("pub_button_image", newgame, typeof(Image));
         GameObject settings = Canvas("Canvas_Settings", false);
@@ -148,7 +148,11 @@ public static class Scenes
     static void Prefabs()
     {
         foreach (string fruit in new[] { "pomme", "ananas", "orange", "raisin", "banane", "kiwi", "citron", "pomme_verte" })
-            Engine.AddPrefab("Prefabs/" + fruit, Off<ShakeScript>(Make(fruit, null, "Fruit", typeof(SpriteRenderer), typeof(Collider2D), typeof(ShakeScript))));
+        {
+            GameObject f = Make(fruit, null, "Fruit", typeof(SpriteRenderer), typeof(Collider2D), typeof(ShakeScript));
+            f.GetComponent<SpriteRenderer>().sprite = new Sprite { name = fruit };
+            Engine.AddPrefab("Prefabs/" + fruit, Off<ShakeScript>(f));
+        }
         foreach (string item in new[] { "coin", "add_time", "remove_time" })
             Engine.AddPrefab("Prefabs/" + item, Make(item, null, null, typeof(SpriteRenderer), typeof(Collider2D)));
         for (int w = 1; w <= 3; w++)
