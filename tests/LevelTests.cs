@@ -263,6 +263,25 @@ public class LevelTests : Play
     }
 
     [Fact]
+    public void Signed_out_the_jobs_take_their_branches_without_play_games()
+    {
+        Start(signedIn: false);
+        int reports = Count("[Play Games]");
+        State.coins = 305;
+        State.gems = 299;
+        Run("click _GameEngine select_player_on", "click _GameEngine player_selected dragon", "click _GameEngine ShowRewardedAd", "click _GameEngine questsui_on");
+        Assert.Equal((5, 300, "dragon"), (State.coins, State.gems, State.skin));
+        NewGame(3, 10);
+        Killed();
+        Run("click _GameEngine continue_level", "wait 2.02");
+        EatCoins();
+        Eat(0, 8);
+        Run("click _GameEngine next_level");
+        Assert.Equal((297, 1, 1), (State.gems, State.world, State.level));
+        Assert.Equal(reports, Count("[Play Games]"));
+    }
+
+    [Fact]
     public void Pause_stops_time_until_left_and_main_menu_goes_back_to_the_menu()
     {
         Start();
