@@ -7,7 +7,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name;
-        public int buildIndex;
     }
 
     /// <summary>A load takes effect at the end of the current frame.</summary>
@@ -17,7 +16,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) => Engine.RequestLoad(Engine.SceneIndex(sceneName));
 
-        public static Scene GetActiveScene() => new Scene { name = Engine.SceneName(Engine.activeScene), buildIndex = Engine.activeScene };
+        public static Scene GetActiveScene() => new Scene { name = Engine.SceneName(Engine.activeScene) };
     }
 }
 
