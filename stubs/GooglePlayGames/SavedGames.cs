@@ -83,12 +83,14 @@ namespace GooglePlayGames.Native
             internal byte[] data;
         }
 
-        static string PathOf(string filename)
+        static string Folder()
         {
             string folder = Path.Combine(Application.persistentDataPath, "playgames");
             Directory.CreateDirectory(folder);
-            return Path.Combine(folder, filename + ".save");
+            return folder;
         }
+
+        static string PathOf(string filename) => Path.Combine(Folder(), filename + ".save");
 
         static SavedGame Read(string path)
         {
@@ -118,9 +120,10 @@ namespace GooglePlayGames.Native
         /// <summary>Opens the named save, or creates it empty.</summary>
         public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
         {
-            if (!File.Exists(PathOf(filename))) Write(new SavedGame { Filename = filename, Description = string.Empty, data = new byte[0] });
+            string path = PathOf(filename);
+            if (!File.Exists(path)) Write(new SavedGame { Filename = filename, Description = string.Empty, data = new byte[0] });
             OurUtils.Logger.d("Opened saved game " + filename);
-            completedCallback(SavedGameRequestStatus.Success, Read(PathOf(filename)));
+            completedCallback(SavedGameRequestStatus.Success, Read(path));
         }
 
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
@@ -145,7 +148,7 @@ namespace GooglePlayGames.Native
         /// <summary>The player picks the first save; with none, the screen is closed.</summary>
         public void ShowSelectSavedGameUI(string uiTitle, uint maxDisplayedSavedGames, bool showCreateSaveUI, bool showDeleteSaveUI, Action<SelectUIStatus, ISavedGameMetadata> callback)
         {
-            string[] saves = Directory.GetFiles(Path.GetDirectoryName(PathOf("any")), "*.save");
+            string[] saves = Directory.GetFiles(Folder(), "*.save");
             Array.Sort(saves);
             Console.WriteLine(uiTitle + ": " + (saves.Length == 0 ? "no saved game" : Path.GetFileNameWithoutExtension(saves[0]) + " picked"));
             if (saves.Length == 0) callback(SelectUIStatus.UserClosedUI, null);
