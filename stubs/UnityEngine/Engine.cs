@@ -73,7 +73,7 @@ namespace UnityEngine
                 started = false;
                 foreach (MonoBehaviour b in Behaviours())
                 {
-                    if (b.awoken && !b.started && b.enabled && b.gameObject.activeInHierarchy && !b.gameObject.gone)
+                    if (b.awoken && !b.started && b.enabled && b.gameObject.activeInHierarchy)
                     {
                         b.started = started = true;
                         Send(b, "Start", null);
@@ -83,7 +83,7 @@ namespace UnityEngine
             input?.Invoke();
             foreach (MonoBehaviour b in Behaviours())
             {
-                if (b.started && b.enabled && b.gameObject.activeInHierarchy && !b.gameObject.gone) Send(b, "Update", null);
+                if (b.started && b.enabled && b.gameObject.activeInHierarchy) Send(b, "Update", null);
             }
             foreach (GameObject o in objects.ToArray())
             {
