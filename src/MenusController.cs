@@ -26,10 +26,12 @@ public class MenusController : MonoBehaviour
 
 	/// <summary>
 	/// Adds one grid cell per line of the characters file, using the locked or unlocked prefab by
-	/// save state. Existing children of "characters" are never removed, so each call adds another
-	/// full set of cells.
+	/// save state. The cells of an earlier call are destroyed first, so each visit shows one set.
 	/// </summary>
 	public void populate_charactermenu() {
+		foreach (Transform old_element in GameObject.Find ("characters").transform) {
+			Destroy (old_element.gameObject);
+		}
 		int x = -125;
 		int x_copy = x;
 

@@ -99,6 +99,8 @@ public class MenuTests : Play
         Assert.Equal("blue", Saved().skin);
         Assert.False(Shown("Canvas_Select"));
         Assert.True(Shown("Canvas_Bars") && Shown("Canvas_Newgame"));
+        Run("click _GameEngine select_player_on", "wait 0.02");
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Image>(), cell => cell.name == "blue");
     }
 
     [Fact]

@@ -152,7 +152,7 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
 
-    public class Transform : Component
+    public class Transform : Component, IEnumerable
     {
         public Vector3 position;
         public Vector3 localScale = new Vector3(1f, 1f, 1f);
@@ -169,6 +169,9 @@ namespace UnityEngine
         }
 
         public Transform Find(string n) => children.Find(c => c.name == n);
+
+        /// <summary>The children, as foreach walks them.</summary>
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public void Rotate(Vector3 eulers) => eulerAngles += eulers;
     }
