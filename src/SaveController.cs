@@ -137,17 +137,22 @@ public static class SaveController {
 						SaveController.LoadFromString (data);
 						GameObject.Find ("_GameEngine").GetComponent<InitData> ().initFunction ();
 					} catch (Exception e) {
-						GameObject.Find ("_GameEngine").GetComponent<InitData> ().initFunction ();
+						// An empty or unreadable cloud save leaves the local file in force.
+						LoadLocal ();
 						Debug.LogError("Failed to read binary data: " + e);
 					}
-				} 
+				} else {
+					LoadLocal ();
+				}
 			};
 			
 			System.Action<SavedGameRequestStatus, ISavedGameMetadata> readCallback = (SavedGameRequestStatus status, ISavedGameMetadata game) => {
 				if (status == SavedGameRequestStatus.Success) {
 					currentGame = game;
 					PlayGamesPlatform.Instance.SavedGame.ReadBinaryData(game, readBinaryCallback);
-				}    
+				} else {
+					LoadLocal ();
+				}
 			};
 			
 			ReadSavedGame ("FrugiSave", readCallback);

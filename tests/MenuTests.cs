@@ -246,6 +246,20 @@ public class MenuTests : Play
     }
 
     [Fact]
+    public void Signed_in_a_cloud_save_that_is_empty_or_cannot_be_opened_gives_way_to_the_local_file()
+    {
+        Start(signedIn: false);
+        State.coins = 42;
+        Engine.Frame(SaveController.Save);
+        Start();
+        Assert.Equal(42, State.coins);
+        File.WriteAllText(Path.Combine(folder, "playgames", "FrugiSave.save"), "x");
+        Start();
+        Assert.Equal(42, State.coins);
+        Assert.True(Menus.enabled);
+    }
+
+    [Fact]
     public void Signed_out_a_save_stays_local_and_a_corrupt_file_gives_the_defaults()
     {
         Start(signedIn: false);

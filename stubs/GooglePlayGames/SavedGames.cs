@@ -1,5 +1,6 @@
 // Stand-in for the Google Play Games plugin, not the plugin: cloud saved games, each kept as a file
-// in the folder playgames/ under Application.persistentDataPath, so that a restart finds it.
+// in the folder playgames/ under Application.persistentDataPath, so that a restart finds it. A save
+// file that cannot be read fails to open, as a save the service cannot reach.
 using System;
 using System.IO;
 using UnityEngine;
@@ -10,7 +11,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
 {
     public enum SavedGameRequestStatus
     {
-        Success = 1
+        Success = 1,
+        InternalError = -2
     }
 
     public enum ConflictResolutionStrategy
@@ -117,13 +119,24 @@ namespace GooglePlayGames.Native
             }
         }
 
-        /// <summary>Opens the named save, or creates it empty.</summary>
+        /// <summary>Opens the named save, or creates it empty; an unreadable one fails.</summary>
         public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
         {
             string path = PathOf(filename);
             if (!File.Exists(path)) Write(new SavedGame { Filename = filename, Description = string.Empty, data = new byte[0] });
+            SavedGame game;
+            try
+            {
+                game = Read(path);
+            }
+            catch (IOException)
+            {
+                OurUtils.Logger.d("Saved game " + filename + " could not be opened");
+                completedCallback(SavedGameRequestStatus.InternalError, null);
+                return;
+            }
             OurUtils.Logger.d("Opened saved game " + filename);
-            completedCallback(SavedGameRequestStatus.Success, Read(path));
+            completedCallback(SavedGameRequestStatus.Success, game);
         }
 
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
