@@ -36,10 +36,8 @@ public class GGSController : MonoBehaviour {
 			// The scene loads whether sign-in succeeds or fails; a user who is already signed in
 			// gets no scene load from here.
 			Social.localUser.Authenticate ((bool success) => {
-				// The 4-second wait doesn't delay newGame, which runs at once; nothing follows the
-				// wait.
+				// newGame runs once the 4-second wait is over.
 				StartCoroutine (Loading ());
-				newGame ();
 			});
 		}
 	}
@@ -47,6 +45,7 @@ public class GGSController : MonoBehaviour {
     IEnumerator Loading()
 	{
 	        yield return new WaitForSeconds(4f);
+	        newGame ();
 	}
 
 

@@ -33,7 +33,7 @@ public class MenuTests : Play
     {
         Application.isEditor = true;
         Engine.LoadNow(0);
-        Run("wait 1.9");
+        Run("wait 5.9");
         Assert.True(Shown("Canvas_Wait"));
         Assert.False(Get<GraphicRaycaster>("Canvas_Bars").enabled);
         Run("wait 0.2");

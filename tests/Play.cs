@@ -43,7 +43,7 @@ public abstract class Play : IDisposable
     {
         Application.isEditor = !signedIn;
         Engine.LoadNow(0);
-        Run("wait 2.5");
+        Run("wait 6.5");
     }
 
     /// <summary>From the menu into a level of the given world, as a save would hold it.</summary>
