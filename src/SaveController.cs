@@ -68,15 +68,15 @@ public static class SaveController {
 	public static void SaveLocal() {
 		if (Directory.Exists (Application.persistentDataPath + "/sauvegardes")) {
 			BinaryFormatter bf = new BinaryFormatter ();
-			FileStream file = File.Create (Application.persistentDataPath + "/sauvegardes/savedGames.gd");
-			bf.Serialize (file, SaveController.current_state);
-			file.Close ();
+			using (FileStream file = File.Create (Application.persistentDataPath + "/sauvegardes/savedGames.gd")) {
+				bf.Serialize (file, SaveController.current_state);
+			}
 		} else {
 			Directory.CreateDirectory (Application.persistentDataPath + "/sauvegardes");
 			BinaryFormatter bf = new BinaryFormatter ();
-			FileStream file = File.Create (Application.persistentDataPath + "/sauvegardes/savedGames.gd");
-			bf.Serialize (file, SaveController.current_state);
-			file.Close ();
+			using (FileStream file = File.Create (Application.persistentDataPath + "/sauvegardes/savedGames.gd")) {
+				bf.Serialize (file, SaveController.current_state);
+			}
 		}
 	}
 	
@@ -84,9 +84,9 @@ public static class SaveController {
 		try {
 			if (File.Exists (Application.persistentDataPath + "/sauvegardes/savedGames.gd")) {
 				BinaryFormatter bf = new BinaryFormatter ();
-				FileStream file = File.Open (Application.persistentDataPath + "/sauvegardes/savedGames.gd", FileMode.Open);
-				SaveController.current_state = (DataController)bf.Deserialize (file);
-				file.Close ();
+				using (FileStream file = File.Open (Application.persistentDataPath + "/sauvegardes/savedGames.gd", FileMode.Open)) {
+					SaveController.current_state = (DataController)bf.Deserialize (file);
+				}
 			} 
 		} catch {
 		}
