@@ -277,11 +277,13 @@ public class MenusController : MonoBehaviour
                 //show and save updates
                 if (MatchesKeys [0] == "bonusGems")
                 {
+                    // int.Parse throws on a non-numeric value, which stops the callback before the
+                    // save and the message.
+                    SaveController.current_state.gems += int.Parse(Matches[0]);
                     if (Social.localUser.authenticated)
                     {
-                        // The gem thresholds are tested against the balance before this reward is
-                        // added, so a claim that crosses 100 or 300 only reports the achievement
-                        // on a later claim.
+                        // The gem thresholds are tested against the balance with this reward added,
+                        // so the claim that crosses 100 or 300 reports the achievement.
                         if (SaveController.current_state.gems >= 300)
                         {
                             Social.ReportProgress("ACHIEVEMENT_ID_300_GEMS", 100.0, (bool success) =>
@@ -295,9 +297,6 @@ public class MenusController : MonoBehaviour
                             });
                         }
                     }
-                    // int.Parse throws on a non-numeric value, which stops the callback before the
-                    // save and the message.
-                    SaveController.current_state.gems += int.Parse(Matches[0]);
                 }
 
                 UIController.updateGems();
