@@ -60,8 +60,3 @@ namespace Com.Google.Android.Gms.Common.Api
 
     public class PendingResult<R> { }
 }
-
-namespace Com.Google.Android.Gms.Games.Stats
-{
-    public class Stats_LoadPlayerStatsResultObject { }
-}

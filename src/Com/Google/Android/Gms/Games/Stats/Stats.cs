@@ -4,7 +4,7 @@ namespace Com.Google.Android.Gms.Games.Stats
 {
 	public interface Stats
 	{
-		PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2);
+		PendingResult<Stats_LoadPlayerStatsResult> loadPlayerStats(GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2);
 	}
 	public interface Stats_LoadPlayerStatsResult : Result
 	{
