@@ -21,9 +21,9 @@ public class SelectPlayer : MonoBehaviour {
 		}
 
 		if (SaveController.current_state.isCharacterUnlocked (EventSystem.current.currentSelectedGameObject.name)) {
-			GameObject SelectTimage = GameObject.Find ("select");
-			SelectTimage.GetComponent<Image> ().enabled = true;
-			SelectTimage.transform.position = GameObject.Find (EventSystem.current.currentSelectedGameObject.name).transform.position;
+			GameObject SelectImage = GameObject.Find ("select");
+			SelectImage.GetComponent<Image> ().enabled = true;
+			SelectImage.transform.position = GameObject.Find (EventSystem.current.currentSelectedGameObject.name).transform.position;
 			SaveController.current_state.skin = EventSystem.current.currentSelectedGameObject.name;
 
 			SaveController.Save();
@@ -60,9 +60,9 @@ public class SelectPlayer : MonoBehaviour {
 			GameObject.Find (EventSystem.current.currentSelectedGameObject.name).transform.Find ("interrogation").GetComponent<Text> ().text = "";
 			
 			// On selectionne le nouveau perso
-			GameObject SelectTimage = GameObject.Find ("select");
-			SelectTimage.GetComponent<Image> ().enabled = true;
-			SelectTimage.transform.position = GameObject.Find (EventSystem.current.currentSelectedGameObject.name).transform.position;
+			GameObject SelectImage = GameObject.Find ("select");
+			SelectImage.GetComponent<Image> ().enabled = true;
+			SelectImage.transform.position = GameObject.Find (EventSystem.current.currentSelectedGameObject.name).transform.position;
 			SaveController.current_state.skin = EventSystem.current.currentSelectedGameObject.name;
 
 			// On announce au game engine que ce perso a ete choisit
