@@ -90,13 +90,13 @@ public class PlayerController : MonoBehaviour
     }
 
     void OnTriggerEnter2D(Collider2D coll){
-        int temp=GameObject.Find("_GameEngine").GetComponent<GameEngine>().cursor;
+        int cursor=GameObject.Find("_GameEngine").GetComponent<GameEngine>().cursor;
         // Fruit names are expected to be the numbers 0 to 7; once the cursor reaches 8, fruits are
         // no longer matched.
-        if(temp<8){
+        if(cursor<8){
             // Only the fruit whose name equals the cursor counts; collecting it advances the
             // cursor by one.
-            if(coll.gameObject.name == temp.ToString()){
+            if(coll.gameObject.name == cursor.ToString()){
                 GameObject.Find("_GameEngine").GetComponent<AudioController>().playFruitDrop();
                 Destroy(GameObject.Find(coll.gameObject.name));
                 GameObject.Find("_GameEngine").GetComponent<GameEngine>().cursor=GameObject.Find("_GameEngine").GetComponent<GameEngine>().cursor+1;
