@@ -1,4 +1,4 @@
-// Jobs 9 to 15 and 18 of ../shared/JOBS.md, in a level.
+// The game in a level: play, timer, enemies, game over, clearing, worlds, pause and effects.
 using System;
 using System.IO;
 using System.Linq;
@@ -263,7 +263,7 @@ public class LevelTests : Play
     }
 
     [Fact]
-    public void Signed_out_the_jobs_take_their_branches_without_play_games()
+    public void Signed_out_shop_ads_quests_continue_and_worlds_go_on_without_play_games()
     {
         Start(signedIn: false);
         int reports = Count("[Play Games]");

@@ -1,4 +1,4 @@
-// Jobs 1 to 8, 16, 17, 19 and 20 of ../shared/JOBS.md, from the splash and the menu.
+// From the splash and the menu: start, shop, settings, tutorial, Play Games, ads and saves.
 using System;
 using System.Collections.Generic;
 using System.IO;
